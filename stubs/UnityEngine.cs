@@ -246,7 +246,7 @@ namespace UnityEngine
 		// axis of least overlap, and a body that overlaps a trigger box sets off OnTriggerEnter.
 		static void Physics(List<GameObject> live, float time)
 		{
-			var boxes = live.Where(o => o.GetComponent<Collider>() != null).ToList();
+			var boxes = live.Select(o => o.GetComponent<Collider>()).Where(box => box != null).ToList();
 			var touching = new HashSet<(int, int)>();
 			foreach (var o in live)
 			{
@@ -259,9 +259,9 @@ namespace UnityEngine
 				}
 				var box = o.GetComponent<Collider>();
 				if (box == null || box.isTrigger) continue;
-				foreach (var other in boxes.Where(b => b != o))
+				foreach (var otherBox in boxes.Where(b => b != box))
 				{
-					var otherBox = other.GetComponent<Collider>();
+					var other = otherBox.gameObject;
 					var overlap = new Vector3();
 					int least = 0;
 					for (int axis = 0; axis < 3; axis++)
