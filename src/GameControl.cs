@@ -103,7 +103,7 @@ public class GameControl : MonoBehaviour
 		cratesStackedText.text = "Total Crates Stacked: " + totalCratesStacked.ToString();
 			
 		// This makes sure that when the amount of totalCratesStacked reaches four digits, the text will change its position so that it is not drawn off screen.
-		if (totalCratesStacked > 999)
+		if (totalCratesStacked == 1000)
 		{			
 			// Changes the cratesStackedText to position x - 15, keeping its y and z position the same.
 			cratesStackedText.gameObject.transform.position = new Vector3 (cratesStackedText.gameObject.transform.position.x - 15, cratesStackedText.gameObject.transform.position.y, cratesStackedText.gameObject.transform.position.z);

@@ -198,7 +198,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void PastNineHundredNinetyNineCratesTheScoreTextMovesLeft()
+	public void AtOneThousandCratesTheScoreTextMovesLeftOnce()
 	{
 		Type("play");
 		var text = Game.cratesStackedText.gameObject.transform;
@@ -206,6 +206,9 @@ public class GameTests : IDisposable
 		Game.setCrateText();
 		Assert.Equal(0, text.position.x);
 		Game.totalCratesStacked = 1000;
+		Game.setCrateText();
+		Assert.Equal(-15, text.position.x);
+		Game.totalCratesStacked = 1001;
 		Game.setCrateText();
 		Assert.Equal(-15, text.position.x);
 	}
